@@ -1,0 +1,138 @@
+using System;
+using System.IO;
+using WW.Cad.Model.Entities;
+using WW.Cad.Model;
+using WW.Cad.Model.Tables;
+
+namespace zalraria
+{
+    /// <summary>
+    /// One circle in the drawing file. HatchTyp 1 marks a circle that was the first boundary of a
+    /// hatch. SaveDww writes an array of these with an empty record at index 0.
+    /// </summary>
+    public struct daire
+    {
+        public float CenterX;
+        public float CenterY;
+        public float Radius;
+        public short LayerIndex;
+        public byte AcColor;
+        public byte PenStyle;
+        public byte MemoryType;
+        public int Memno;
+        public byte HatchTyp;
+        public short KindCode;
+        public short Group;
+        public short OFF;
+
+        /// <summary>
+        /// Returns null when the center lies outside helper.minfloat..helper.maxfloat. Y is flipped
+        /// against ylim: ylim 297 and center Y 50 give CenterY 247.
+        /// </summary>
+        public static daire? CreateLine(DxfModel model, DxfCircle arc, double ylim, bool ishatch)
+        {
+            if (arc.Center.X > helper.maxfloat || arc.Center.X < helper.minfloat) return null;
+            if (arc.Center.Y > helper.maxfloat || arc.Center.Y < helper.minfloat) return null;
+            var arcline = new daire();
+            arcline.CenterX = (float)arc.Center.X;
+            arcline.CenterY = (float)(ylim - arc.Center.Y);
+            arcline.Radius = (float)arc.Radius;
+            // One above the position in model.Layers, taken back by layerazalt when layer "0" is
+            // written first.
+            arcline.LayerIndex = (short)(model.Layers.IndexOf(arc.Layer) + 1);
+            if (arc.LineType != null)
+            {
+                if (arc.LineType.Name == "CENTER")
+                {
+                    arcline.PenStyle = 3;
+                }
+                else if (arc.LineType.Name == "HIDDEN")
+                {
+                    arcline.PenStyle = 2;
+                }
+            }
+            arcline.AcColor = (byte)arc.Color.ColorIndex;
+            if (ishatch)
+            {
+                arcline.HatchTyp = 1;
+            }
+            var extended = arc.ExtendedDataCollection.Get(model, helper.apname);
+            if (extended != null)
+            {
+                // Values are read by position with direct casts, so they must have the order and
+                // types that CreateEntity writes.
+                arcline.MemoryType = ((byte[])extended.Values[0].ValueObject)[0];
+                arcline.Memno = (int)extended.Values[1].ValueObject;
+                arcline.KindCode = (short)extended.Values[2].ValueObject;
+                arcline.Group = (short)extended.Values[3].ValueObject;
+                arcline.OFF = (short)extended.Values[4].ValueObject;
+            }
+            return arcline;
+        }
+
+        public void layerazalt()
+        {
+            LayerIndex--;
+        }
+        public DxfEntity CreateEntity(DxfModel model, DrawingData data, DxfPattern[] pattern, DxfAppId app)
+        {
+            var daire = new DxfCircle();
+            daire.Center = new WW.Math.Point3D(CenterX, data.YLIM - CenterY, 0);
+            daire.Radius = Radius;
+            helper.setcolor(daire, AcColor);
+            daire.Layer = helper.getlayer(model, LayerIndex);
+            if (PenStyle == 3)
+            {
+                daire.LineType = model.LineTypes["CENTER"];
+            }
+            else if (PenStyle == 2)
+            {
+                daire.LineType = model.LineTypes["HIDDEN"];
+            }
+            DxfExtendedData dxfExtendedData = new DxfExtendedData(app);
+            DxfExtendedData.BinaryData op0 = new DxfExtendedData.BinaryData(new byte[] { MemoryType });
+            dxfExtendedData.Values.Add(op0);
+            DxfExtendedData.Int32 op1 = new DxfExtendedData.Int32(Memno);
+            dxfExtendedData.Values.Add(op1);
+            DxfExtendedData.Int16 op2 = new DxfExtendedData.Int16((short)KindCode);
+            dxfExtendedData.Values.Add(op2);
+            DxfExtendedData.Int16 op3 = new DxfExtendedData.Int16((short)Group);
+            dxfExtendedData.Values.Add(op3);
+            DxfExtendedData.Int16 op4 = new DxfExtendedData.Int16((short)OFF);
+            dxfExtendedData.Values.Add(op4);
+            daire.ExtendedDataCollection.Add(dxfExtendedData);
+            model.Entities.Add(daire);
+            // pattern must hold at least HatchTyp + 1 entries. The hatch is red, goes on the first
+            // layer and is added after its circle.
+            if (HatchTyp > 0)
+            {
+                DxfHatch dxfHatch = new DxfHatch();
+                dxfHatch.Pattern = pattern[HatchTyp];
+                dxfHatch.Scale = 0.005;
+                dxfHatch.Color = EntityColors.Red;
+                dxfHatch.Layer = model.Layers[0];
+                // The circle is linked as the boundary object and is also given as a full 0..2π
+                // arc edge with the same center and radius, so the hatch carries its own geometry.
+                var bp1 = new DxfHatch.BoundaryPath();
+                bp1.BoundaryObjects.Add(daire);
+                bp1.Type = BoundaryPathType.None;
+                dxfHatch.BoundaryPaths.Add(bp1);
+                //add arc edge
+                var edge1 = new DxfHatch.BoundaryPath.ArcEdge();
+                edge1.Center = new WW.Math.Point2D(CenterX, data.YLIM - CenterY);
+                edge1.Radius = Radius;
+                edge1.StartAngle = 0;
+                edge1.EndAngle = Math.PI * 2;
+                bp1.Edges.Add(edge1);
+                model.Entities.Add(dxfHatch);
+            }
+            return daire;
+        }
+
+        public static daire[] Read(int count, BinaryReader reader)
+        {
+            // The header count leaves out the empty record at index 0, so one more record is read.
+            return helper.ReadTypes<daire>(count + 1, reader);
+        }
+    }
+}
