@@ -25,7 +25,7 @@ namespace zalraria
 
         BinaryReader reader;
 
-        public DrawingHeader data;
+        public DrawingData data;
         string filename;
         public Line[] Lines;
         public ArcRecord[] arcs;

@@ -49,6 +49,39 @@ namespace zalraria
             }
         }
 
+        /// <summary>
+        /// Draws the drawing named in the input box and saves it as a PNG of the same name beside
+        /// it.
+        /// </summary>
+        private void backgroundWorker1_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
+        {
+            DxfModel model = CadReader.Read(this.txtinput.Text);
+            using (var bitmap = new System.Drawing.Bitmap(1600, 1200))
+            {
+                using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+                {
+                    graphics.SmoothingMode = SmoothingMode.AntiAlias;
+                    GdiRenderer.Draw(model, graphics, bitmap.Width, bitmap.Height);
+                }
+                bitmap.Save(Path.ChangeExtension(this.txtinput.Text, ".png"), System.Drawing.Imaging.ImageFormat.Png);
+            }
+        }
+
+        /// <summary>
+        /// The window goes at once, but the program waits here for the PNG, since the worker's
+        /// background thread would die with the process.
+        /// </summary>
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            this.Hide();
+            while (backgroundWorker1.IsBusy)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+            base.OnFormClosed(e);
+        }
+
         private void btncad_Click(object sender, EventArgs e)
         {
             try

@@ -80,6 +80,27 @@ namespace zalraria
             }
         }
 
+        /// <summary>
+        /// The inverse of CreateLayer: the name is stored in the system ANSI code page, cut at 21
+        /// bytes and padded with the NULs that GetString trims. CENTER becomes PenStyle 100 and
+        /// HIDDEN 103.
+        /// </summary>
+        public static unsafe Layer CreateLayer(DxfModel model, DxfLayer layer)
+        {
+            Layer katman = new Layer();
+            byte[] bytes = Encoding.Default.GetBytes(layer.Name);
+            for (int i = 0; i < bytes.Length && i < 21; i++)
+            {
+                katman.LName[i] = bytes[i];
+            }
+            katman.Colors = layer.Color.ColorIndex;
+            katman.LineWight = layer.LineWeight;
+            if (layer.LineType != null)
+                if (layer.LineType.Name == "CENTER") katman.PenStyle = 100;
+                else if (layer.LineType.Name == "HIDDEN") katman.PenStyle = 103;
+            return katman;
+        }
+
         public static Layer[] Read(int count, BinaryReader reader)
         {
             return helper.ReadTypes<Layer>(count + 1, reader);

@@ -61,7 +61,7 @@ namespace zalraria
             
         }
 
-        public DxfEntity CreateEntity(DxfModel model, DrawingHeader data, DxfTextStyle stil,double widthfactor, DxfAppId app)
+        public DxfEntity CreateEntity(DxfModel model, DrawingData data, DxfTextStyle stil,double widthfactor, DxfAppId app)
         {
             // Zero-height texts produce no entity, and null is returned.
             if (Height == 0)
@@ -103,6 +103,40 @@ namespace zalraria
             model.Entities.Add(text);
 
             return text;
+        }
+
+        /// <summary>
+        /// The inverse of CreateEntity: Y is flipped against ylim, the height stored in thousandths
+        /// and the angle in degrees. The text is stored as UTF-16 padded with spaces, cut at 100
+        /// characters. The extended data is read back by position in the order CreateEntity writes it.
+        /// </summary>
+        public static unsafe dwwtext CreateLine(DxfModel model, DxfText text, double ylim)
+        {
+            dwwtext yazı = new dwwtext();
+            yazı.PosX = (float)text.AlignmentPoint1.X;
+            yazı.PosY = (float)(ylim - text.AlignmentPoint1.Y);
+            yazı.Height = (float)(text.Height * 1000);
+            yazı.Angle = (float)(text.Rotation * 180 / System.Math.PI);
+            byte[] bytes = Encoding.Unicode.GetBytes(text.Text.PadRight(100).Substring(0, 100));
+            for (int i = 0; i < bytes.Length; i++)
+            {
+                yazı.TextBuffer[i] = bytes[i];
+            }
+            yazı.Layer = (short)(model.Layers.IndexOf(text.Layer) + 1);
+            yazı.AcColor = (byte)text.Color.ColorIndex;
+            DxfExtendedData ed = text.ExtendedDataCollection.Get(model, helper.apname);
+            if (ed != null)
+            {
+                yazı.MemoryType = ((byte[])ed.Values[0].ValueObject)[0];
+                yazı.Memno = (int)ed.Values[1].ValueObject;
+                yazı.Item = (int)ed.Values[2].ValueObject;
+                yazı.Dot = ((byte[])ed.Values[3].ValueObject)[0];
+                yazı.LineNo = (int)ed.Values[4].ValueObject;
+                yazı.Data1 = (int)ed.Values[5].ValueObject;
+                yazı.Group = (short)ed.Values[6].ValueObject;
+                yazı.OFF = (short)ed.Values[7].ValueObject;
+            }
+            return yazı;
         }
 
         /// <summary>

@@ -289,6 +289,7 @@ namespace zalraria
                 ww.HatchTyp = HatchTyp;
                 ww.Code = Code;
                 ww.Group = Group;
+                ww.OFF = OFF;
                 return new Line[] { ww };
             }
             Line[] mewline = new Line[Xs.Length - 1];
