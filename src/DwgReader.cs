@@ -91,8 +91,8 @@ namespace zalraria
                 inserts.Add(newtut);
             }
 
-            // Nested inserts are queued with the product of their parent's top matrix and the cell
-            // matrix. Each pass runs over a snapshot, so inserts queued during a pass are handled
+            // Nested inserts are queued with the whole placement of their parent's cell: its top
+            // matrix, its insert, the cell and its block's base. Each pass runs over a snapshot, so inserts queued during a pass are handled
             // in the next one, until none remain.
             do
             {
@@ -120,7 +120,7 @@ namespace zalraria
                                 {
                                     var tutucu = new DxfInsertTutucu();
                                     tutucu.insert = (DxfInsert)entity;
-                                    tutucu.Topmatrix = insert.Topmatrix * trmatrix;
+                                    tutucu.Topmatrix = insert.Topmatrix * insert.insert.Transform * trmatrix * insert.insert.Block.BaseTransformation;
                                     inserts.Add(tutucu);
                                 }
                                 else

@@ -36,7 +36,8 @@ namespace zalraria
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            this.Hide();
+            // Show makes the form visible after Load, so the hide is queued to follow it.
+            this.BeginInvoke((MethodInvoker)this.Hide);
         }
 
         protected override void OnClosed(EventArgs e)
