@@ -92,8 +92,8 @@ namespace zalraria
             }
 
             // Nested inserts are queued with the whole placement of their parent's cell: its top
-            // matrix, its insert, the cell and its block's base. Each pass runs over a snapshot, so inserts queued during a pass are handled
-            // in the next one, until none remain.
+            // matrix, its insert, the cell and its block's base. Each pass runs over a snapshot,
+            // so inserts queued during a pass are handled in the next one, until none remain.
             do
             {
                 foreach(var insert in inserts.ToArray())

@@ -298,10 +298,7 @@ namespace WW.Cad.IO
             {
                 line = line.Split(';')[0].Trim();
                 if (line.StartsWith("*"))
-                {
-                    var parts = line.Substring(1).Split(new[] { ',' }, 2);
-                    patterns.Add(new DxfPattern { Name = parts[0].Trim(), Description = parts.Length > 1 ? parts[1].Trim() : "" });
-                }
+                    patterns.Add(new DxfPattern { Name = line.Substring(1).Split(',')[0].Trim() });
                 else if (line.Length > 0 && patterns.Count > 0)
                     patterns.Last().Lines.Add(line.Split(',').Select(n => double.Parse(n, CultureInfo.InvariantCulture)).ToArray());
             }

@@ -310,7 +310,6 @@ namespace WW.Cad.Model.Entities
     public class DxfPattern
     {
         public string Name;
-        public string Description;
         public readonly List<double[]> Lines = new List<double[]>();
     }
 
