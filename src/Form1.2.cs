@@ -50,34 +50,45 @@ namespace zalraria
         }
 
         /// <summary>
+        /// Set when the PNG work has ended, well or not.
+        /// </summary>
+        private readonly System.Threading.ManualResetEvent pngbitti = new System.Threading.ManualResetEvent(false);
+
+        /// <summary>
         /// Draws the drawing named in the input box and saves it as a PNG of the same name beside
         /// it.
         /// </summary>
         private void backgroundWorker1_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
-            DxfModel model = CadReader.Read(this.txtinput.Text);
-            using (var bitmap = new System.Drawing.Bitmap(1600, 1200))
+            try
             {
-                using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+                DxfModel model = CadReader.Read(this.txtinput.Text);
+                using (var bitmap = new System.Drawing.Bitmap(1600, 1200))
                 {
-                    graphics.SmoothingMode = SmoothingMode.AntiAlias;
-                    GdiRenderer.Draw(model, graphics, bitmap.Width, bitmap.Height);
+                    using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+                    {
+                        graphics.SmoothingMode = SmoothingMode.AntiAlias;
+                        GdiRenderer.Draw(model, graphics, bitmap.Width, bitmap.Height);
+                    }
+                    bitmap.Save(Path.ChangeExtension(this.txtinput.Text, ".png"), System.Drawing.Imaging.ImageFormat.Png);
                 }
-                bitmap.Save(Path.ChangeExtension(this.txtinput.Text, ".png"), System.Drawing.Imaging.ImageFormat.Png);
+            }
+            finally
+            {
+                pngbitti.Set();
             }
         }
 
         /// <summary>
-        /// The window goes at once, but the program waits here for the PNG, since the worker's
-        /// background thread would die with the process.
+        /// The window goes at once, but the program waits here for the PNG work to end, since the
+        /// worker's background thread would die with the process.
         /// </summary>
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
             this.Hide();
-            while (backgroundWorker1.IsBusy)
+            while (backgroundWorker1.IsBusy && !pngbitti.WaitOne(10))
             {
                 Application.DoEvents();
-                System.Threading.Thread.Sleep(10);
             }
             base.OnFormClosed(e);
         }

@@ -31,15 +31,17 @@ namespace tests
         {
             var drawing = Path.Combine(dir, "plan.dwg");
             Drawings.WriteDxf(drawing, 0, "SECTION", 2, "ENTITIES", 0, "LINE", 10, 0, 20, 0, 11, 100, 21, 100, 0, "ENDSEC", 0, "EOF");
-            Form form = null;
-            var program = new Thread(() => Application.Run(form = new adww::zalraria.Form1()));
-            program.Start();
-            while (form == null || !form.IsHandleCreated) Thread.Sleep(50);
-            form.Invoke((MethodInvoker)delegate
+            var program = new Thread(() =>
             {
-                Find(form, "txtinput").Text = drawing;
-                ((Button)Find(form, "btnpng")).PerformClick();
+                var form = new adww::zalraria.Form1();
+                form.Shown += delegate
+                {
+                    Find(form, "txtinput").Text = drawing;
+                    ((Button)Find(form, "btnpng")).PerformClick();
+                };
+                Application.Run(form);
             });
+            program.Start();
             Assert.True(program.Join(60000));
             using (var png = new Bitmap(Path.Combine(dir, "plan.png")))
                 Assert.True(png.GetPixel(png.Width / 2, png.Height / 2).GetBrightness() < 0.5f, "the line is not drawn");
