@@ -35,7 +35,7 @@ namespace WW.Cad.IO
             public double D(int code, double empty = 0)
             {
                 var s = S(code);
-                return s == null ? empty : double.Parse(s, CultureInfo.InvariantCulture);
+                return s == null ? empty : Number(s);
             }
 
             public Point3D P(int code)
@@ -45,6 +45,20 @@ namespace WW.Cad.IO
         }
 
         private readonly DxfModel model = new DxfModel();
+
+        internal static double Number(string value)
+        {
+            return double.Parse(value, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// The record of that name, made and added first when the table lacks it.
+        /// </summary>
+        private static T Named<T>(WW.Cad.Base.NamedCollection<T> table, string name, Func<T> make) where T : DxfTableRecord
+        {
+            if (!table.Contains(name)) table.Add(make());
+            return table[name];
+        }
         private readonly Dictionary<string, DxfEntity> byHandle = new Dictionary<string, DxfEntity>();
         private readonly List<KeyValuePair<DxfHatch.BoundaryPath, string>> boundaries = new List<KeyValuePair<DxfHatch.BoundaryPath, string>>();
         private readonly List<KeyValuePair<DxfInsert, string>> inserts = new List<KeyValuePair<DxfInsert, string>>();
@@ -119,12 +133,6 @@ namespace WW.Cad.IO
             if (vars.TryGetValue("$LWDISPLAY", out v)) model.Header.DisplayLineWeight = v.D(290) != 0;
         }
 
-        private DxfLayer Layer(string name)
-        {
-            if (!model.Layers.Contains(name)) model.Layers.Add(new DxfLayer { Name = name });
-            return model.Layers[name];
-        }
-
         private void Table(Record r)
         {
             string name = r.S(2);
@@ -132,12 +140,10 @@ namespace WW.Cad.IO
             switch (r.Type)
             {
                 case "LTYPE":
-                    if (!model.LineTypes.Contains(name))
-                        model.LineTypes.Add(new DxfLineType(name, r.Pairs.Where(p => p.Key == 49).Select(p => double.Parse(p.Value, CultureInfo.InvariantCulture)).ToArray()));
-                    record = model.LineTypes[name];
+                    record = Named(model.LineTypes, name, () => new DxfLineType(name, r.Pairs.Where(p => p.Key == 49).Select(p => Number(p.Value)).ToArray()));
                     break;
                 case "LAYER":
-                    var layer = Layer(name);
+                    var layer = Named(model.Layers, name, () => new DxfLayer { Name = name });
                     layer.Color = Color.CreateFromColorIndex((short)r.D(62, 7));
                     layer.LineType = model.LineTypes[r.S(6) ?? ""];
                     layer.LineWeight = (short)r.D(370, -3);
@@ -148,8 +154,7 @@ namespace WW.Cad.IO
                     record = model.TextStyles.Last();
                     break;
                 case "APPID":
-                    if (!model.AppIds.Contains(name)) model.AppIds.Add(new DxfAppId(name));
-                    record = model.AppIds[name];
+                    record = Named(model.AppIds, name, () => new DxfAppId(name));
                     break;
                 case "DIMSTYLE":
                     record = new DxfDimensionStyle(model, name)
@@ -175,8 +180,8 @@ namespace WW.Cad.IO
                     e = new DxfLine { Start = r.P(10), End = r.P(11) };
                     break;
                 case "LWPOLYLINE":
-                    var xs = r.Pairs.Where(p => p.Key == 10).Select(p => double.Parse(p.Value, CultureInfo.InvariantCulture));
-                    var ys = r.Pairs.Where(p => p.Key == 20).Select(p => double.Parse(p.Value, CultureInfo.InvariantCulture));
+                    var xs = r.Pairs.Where(p => p.Key == 10).Select(p => Number(p.Value));
+                    var ys = r.Pairs.Where(p => p.Key == 20).Select(p => Number(p.Value));
                     e = new DxfLwPolyline { Closed = ((int)r.D(70) & 1) == 1, Vertices = xs.Zip(ys, (x, y) => new Point2D(x, y)).ToList() };
                     break;
                 case "CIRCLE":
@@ -216,8 +221,7 @@ namespace WW.Cad.IO
                     dim.ExtensionLine2StartPoint = r.P(14);
                     dim.DimensionLineLocation = r.P(10);
                     string style = r.S(3) ?? "STANDARD";
-                    if (!model.DimensionStyles.Contains(style)) model.DimensionStyles.Add(new DxfDimensionStyle(model, style));
-                    dim.DimensionStyle = model.DimensionStyles[style];
+                    dim.DimensionStyle = Named(model.DimensionStyles, style, () => new DxfDimensionStyle(model, style));
                     e = dim;
                     break;
                 case "HATCH":
@@ -227,7 +231,8 @@ namespace WW.Cad.IO
                     return null;
             }
             if (r.S(5) != null) byHandle[r.S(5)] = e;
-            e.Layer = Layer(r.S(8) ?? "0");
+            string layerName = r.S(8) ?? "0";
+            e.Layer = Named(model.Layers, layerName, () => new DxfLayer { Name = layerName });
             if (r.S(6) != null) e.LineType = model.LineTypes[r.S(6)];
             if (r.S(62) != null) e.Color = EntityColor.CreateFromColorIndex((short)r.D(62));
             ExtendedData(r, e.ExtendedDataCollection);
@@ -247,7 +252,7 @@ namespace WW.Cad.IO
             {
                 if (p.Key == 92)
                 {
-                    path = new DxfHatch.BoundaryPath { Type = ((int)double.Parse(p.Value, CultureInfo.InvariantCulture) & 2) != 0 ? BoundaryPathType.Polyline : BoundaryPathType.None };
+                    path = new DxfHatch.BoundaryPath { Type = ((int)Number(p.Value) & 2) != 0 ? BoundaryPathType.Polyline : BoundaryPathType.None };
                     hatch.BoundaryPaths.Add(path);
                     sources = false;
                 }
@@ -270,16 +275,15 @@ namespace WW.Cad.IO
             {
                 if (p.Key == 1001)
                 {
-                    if (!model.AppIds.Contains(p.Value)) model.AppIds.Add(new DxfAppId(p.Value));
-                    data = new DxfExtendedData(model.AppIds[p.Value]);
+                    data = new DxfExtendedData(Named(model.AppIds, p.Value, () => new DxfAppId(p.Value)));
                     collection.Add(data);
                 }
                 else if (data == null) continue;
                 else if (p.Key == 1004)
                     data.Values.Add(new DxfExtendedData.BinaryData(Enumerable.Range(0, p.Value.Length / 2).Select(i => Convert.ToByte(p.Value.Substring(2 * i, 2), 16)).ToArray()));
-                else if (p.Key == 1071) data.Values.Add(new DxfExtendedData.Int32((int)double.Parse(p.Value, CultureInfo.InvariantCulture)));
-                else if (p.Key == 1070) data.Values.Add(new DxfExtendedData.Int16((short)double.Parse(p.Value, CultureInfo.InvariantCulture)));
-                else if (p.Key == 1040) data.Values.Add(new DxfExtendedData.Double(double.Parse(p.Value, CultureInfo.InvariantCulture)));
+                else if (p.Key == 1071) data.Values.Add(new DxfExtendedData.Int32((int)Number(p.Value)));
+                else if (p.Key == 1070) data.Values.Add(new DxfExtendedData.Int16((short)Number(p.Value)));
+                else if (p.Key == 1040) data.Values.Add(new DxfExtendedData.Double(Number(p.Value)));
             }
         }
     }
@@ -300,7 +304,7 @@ namespace WW.Cad.IO
                 if (line.StartsWith("*"))
                     patterns.Add(new DxfPattern { Name = line.Substring(1).Split(',')[0].Trim() });
                 else if (line.Length > 0 && patterns.Count > 0)
-                    patterns.Last().Lines.Add(line.Split(',').Select(n => double.Parse(n, CultureInfo.InvariantCulture)).ToArray());
+                    patterns.Last().Lines.Add(line.Split(',').Select(CadReader.Number).ToArray());
             }
             return patterns;
         }
