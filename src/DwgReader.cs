@@ -255,6 +255,11 @@ namespace zalraria
             var dwwlinesarray = dwwlines.ToArray();
             var dwwarcsarray = dwwarcs.ToArray();
             var dwwdairesarray = dwwdaires.ToArray();
+            var dwwdims = new Dim[dims.Length + 1];
+            for (int i = 0; i < dwwdims.Length - 1; i++)
+            {
+                dwwdims[i + 1] = Dim.CreateLine(model, dims[i], ylim);
+            }
             Layer[] dwwlayers;
             // When layer "0" is first, layers keep their positions and every record's one-up
             // LayerIndex is lowered to match. Otherwise slot 0 stays empty and the layers move up
@@ -282,6 +287,10 @@ namespace zalraria
                 {
                     dwwtexts[i].layerazalt();
                 }
+                for (int i = 0; i < dwwdims.Length; i++)
+                {
+                    dwwdims[i].layerazalt();
+                }
             }
             else
             {
@@ -292,11 +301,6 @@ namespace zalraria
                 }
             }
 
-            var dwwdims = new Dim[dims.Length + 1];
-            for (int i = 0; i < dwwdims.Length - 1; i++)
-            {
-                dwwdims[i + 1] = Dim.CreateLine(model, dims[i], ylim);
-            }
             // FileMode.Create overwrites an existing file of that name.
             FileStream writer = new FileStream(Path.Combine(Path.GetDirectoryName(Filename), dwwfilename + ".dww"), FileMode.Create);
             BinaryWriter binaryWriter = new BinaryWriter(writer);

@@ -44,7 +44,27 @@ namespace tests
             program.Start();
             Assert.True(program.Join(60000));
             using (var png = new Bitmap(Path.Combine(dir, "plan.png")))
+            {
                 Assert.True(png.GetPixel(png.Width / 2, png.Height / 2).GetBrightness() < 0.5f, "the line is not drawn");
+                Assert.True(png.GetPixel(png.Width / 2, png.Height / 4).GetBrightness() > 0.5f, "the picture is not drawn");
+            }
+        }
+
+        [Fact]
+        public void Browse_PutsTheDwgChosenInTheFileDialogIntoTheInputBox()
+        {
+            var drawing = Path.Combine(dir, "plan.dwg");
+            File.WriteAllText(drawing, "drawing");
+            using (var form = new adww::zalraria.Form1())
+            {
+                form.Show();
+                Assert.True(Drawings.Answering("DialogForm", dialog =>
+                {
+                    dialog.Controls.OfType<ComboBox>().Last(c => c.GetType() == typeof(ComboBox)).Text = drawing;
+                    dialog.Controls.OfType<Button>().Single(b => b.Text == "Open").PerformClick();
+                }, ((Button)Find(form, "btnresult")).PerformClick));
+                Assert.Equal(drawing, Find(form, "txtinput").Text);
+            }
         }
 
         [Fact]

@@ -110,43 +110,56 @@ namespace tests
             WriteSample("b.dww", 1);
             Run(P("a.dww") + "\n" + P("b.dww"), @"\\ExIt");
             Assert.Equal(new[] { P("a.dwg"), P("b.dxf") }, Directory.GetFiles(dir).OrderBy(f => f));
+
+            Run(P("a.dwg"), @"\\exit");
+            Assert.True(File.Exists(P("a.dww")));
+            var back = new DwwReader(P("a.dww"));
+            back.Read();
+            Assert.Equal(lines.Skip(1), back.Lines.Skip(1));
         }
 
         [Fact]
-        public void MissingFirstPath_ChangesNothing_AndTheProgramRunsOn()
+        public void MissingFirstPathOrUnreadableDwg_ChangesNothing_AndTheProgramRunsOn()
         {
+            WriteSample("other.dww", 1);
+            File.WriteAllBytes(P("bin.dwg"), new byte[] { 0x41, 0x43, 0x31, 0x30, 0x31, 0x38, 0, 0, 0, 0, 0, 0x0f, 1, 0 });
             var host = Host.Start(typeof(Form1).Assembly);
             host.Send(P("none.dww"));
-            host.Send(P("none.dxf") + "\n" + P("other.dxf"));
+            Assert.False(Drawings.ClosingMessageBox(() => host.Send(P("bin.dwg"))));
+            host.Send(P("none.dxf") + "\n" + P("other.dww"));
             Assert.True(host.Program.IsAlive);
             host.Send(@"\\exit");
             Assert.True(host.Program.Join(60000));
-            Assert.Empty(Directory.GetFiles(dir));
+            Assert.Equal(new[] { P("bin.dwg"), P("other.dww") }, Directory.GetFiles(dir).OrderBy(f => f));
         }
 
         [Fact]
         public void Dxf_BecomesDww_WithInsertsExplodedWhereTheyShow_AndDimensions()
         {
             Drawings.WriteDxf(P("kat.dxf"),
-                0, "SECTION", 2, "HEADER", 9, "$LIMMAX", 10, 200, 20, 100, 0, "ENDSEC",
                 0, "SECTION", 2, "TABLES", 0, "TABLE", 2, "LAYER", 0, "LAYER", 2, "KAPI", 62, 1, 0, "ENDTAB", 0, "ENDSEC",
                 0, "SECTION", 2, "BLOCKS",
                 0, "BLOCK", 2, "INNER", 10, 0, 20, 0, 0, "LINE", 8, "KAPI", 10, 0, 20, 0, 11, 1, 21, 0, 0, "ENDBLK",
                 0, "BLOCK", 2, "OUTER", 10, 1, 20, 1, 0, "LINE", 8, "KAPI", 10, 1, 20, 1, 11, 3, 21, 1,
                 0, "INSERT", 2, "INNER", 10, 2, 20, 2, 50, 90, 0, "ENDBLK", 0, "ENDSEC",
                 0, "SECTION", 2, "ENTITIES",
-                0, "LINE", 10, 0, 20, 0, 11, 1e14, 21, 0,
+                0, "LINE", 10, -1e14, 20, 0, 11, 0, 21, 0,
+                0, "LWPOLYLINE", 8, "KAPI", 90, 2, 10, 0, 20, 0, 10, 120, 20, 8,
+                0, "CIRCLE", 8, "KAPI", 10, 130, 20, 3, 40, 50,
                 0, "INSERT", 8, "KAPI", 2, "OUTER", 10, 100, 20, 0, 41, 2, 42, 2, 70, 2, 44, 10,
-                0, "DIMENSION", 70, 1, 10, 0, 20, 5, 13, 0, 23, 0, 14, 3, 24, 4,
-                0, "DIMENSION", 70, 0, 50, 90, 10, 5, 20, 0, 13, 0, 23, 0, 14, 3, 24, 4,
+                0, "DIMENSION", 8, "KAPI", 70, 1, 10, 0, 20, 5, 13, 0, 23, 0, 14, 3, 24, 4,
+                0, "DIMENSION", 8, "KAPI", 70, 0, 50, 90, 10, 5, 20, 0, 13, 0, 23, 0, 14, 3, 24, 4,
                 0, "ENDSEC", 0, "EOF");
             Run(P("kat.dxf"), @"\\exit");
             var dww = new DwwReader(P("kat.dww"));
             dww.Read();
-            // The line past the float range is dropped. Y is stored as 100 - Y.
-            Assert.Equal(new[] { (100f, 100f, 104f, 100f), (110f, 100f, 114f, 100f), (102f, 98f, 102f, 96f), (112f, 98f, 112f, 96f) },
+            // With no limits, the largest line, polyline and circle coordinates (not radii) are
+            // XLIM and YLIM. The line past the float range is dropped. Y is stored as 8 - Y.
+            Assert.Equal((130f, 8f), (dww.data.XLIM, dww.data.YLIM));
+            Assert.Equal(new[] { (100f, 8f, 104f, 8f), (110f, 8f, 114f, 8f), (102f, 6f, 102f, 4f), (112f, 6f, 112f, 4f), (0f, 8f, 120f, 0f) },
                 dww.Lines.Skip(1).Select(l => (l.StartX, l.StartY, l.EndX, l.EndY)));
             Assert.All(dww.Lines.Skip(1), l => Assert.Equal("KAPI", dww.layerlar[l.LayerIndex].GetString()));
+            Assert.All(dww.dims.Skip(1), d => Assert.Equal("KAPI", dww.layerlar[d.Layer].GetString()));
             Assert.Equal(new[] { (5f, (byte)0, 0f), (4f, (byte)1, 90f) }, dww.dims.Skip(1).Select(d => (d.DimText, d.DimType, d.Rotation)));
         }
     }

@@ -75,27 +75,33 @@ namespace tests
         }
 
         /// <summary>
-        /// Runs the action while a watcher closes the first message box that any thread shows;
-        /// returns whether one was shown.
+        /// Runs the action while a watcher answers, on its own thread, the first form of the given
+        /// type that any thread shows before the action returns; returns whether one was shown.
         /// </summary>
-        public static bool ClosingMessageBox(Action action)
+        public static bool Answering(string formType, Action<Form> answer, Action action)
         {
-            bool shown = false;
+            bool shown = false, done = false;
             var watcher = new Thread(() =>
             {
-                for (int i = 0; i < 600 && !shown; i++)
+                for (int i = 0; i < 600 && !shown && !done; i++)
                 {
                     Thread.Sleep(50);
-                    var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
-                    if (box == null) continue;
+                    var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == formType);
+                    if (form == null) continue;
                     shown = true;
-                    box.Invoke((MethodInvoker)box.Close);
+                    form.Invoke((MethodInvoker)(() => answer(form)));
                 }
             });
             watcher.Start();
             action();
+            done = true;
             watcher.Join();
             return shown;
+        }
+
+        public static bool ClosingMessageBox(Action action)
+        {
+            return Answering("MessageBoxForm", box => box.Close(), action);
         }
     }
 }

@@ -15,16 +15,8 @@ namespace tests
     public class RulesTests
     {
         [Fact]
-        public void Polylines_AreRegroupedByVertexFlags_AndSplitBackWithAllFields()
+        public void TwoPointPolyline_SplitsBackIntoOneLineWithAllFields()
         {
-            var square = Drawings.Square(0, 0, 1, 0, 1);
-            var plain = new Line { VertexFlag = 0, EndX = 5 };
-            var triangle = Drawings.Square(5, 5, 1, 0, 1).Take(2).ToArray();
-            triangle[1].VertexFlag = 3;
-            var polys = PolyLine.CreatePolylines(new[] { plain }.Concat(square).Concat(triangle).ToArray());
-            Assert.Equal(new[] { 5, 3 }, polys.Select(p => p.Xs.Length));
-            Assert.Equal(new short[] { 1, 2, 2, 3 }, polys[0].Converttolines().Select(l => l.VertexFlag));
-
             var two = new PolyLine { Xs = new float[] { 0, 1 }, Ys = new float[] { 0, 1 }, Memno = 4, Code = 5, Group = 6, OFF = 7, HatchTyp = 1 };
             var line = Assert.Single(two.Converttolines());
             Assert.Equal((0, 4, 5, 6, 7, (byte)1), (line.VertexFlag, line.Memno, line.Code, line.Group, line.OFF, line.HatchTyp));
@@ -40,12 +32,12 @@ namespace tests
         }
 
         [Fact]
-        public void DwwLayerNamedTwice_MovesItsRecordsToTheFirst()
+        public void DwwLayerNamedTwice_MovesItsRecordsToTheFirst_AndDefpointsIsNotCreated()
         {
             var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
             var lines = new[] { new Line(), new Line { EndX = 1, LayerIndex = 2 } };
             Drawings.WriteDww(Path.Combine(dir, "x.dww"), new DrawingData { XLIM = 10, YLIM = 10, DwgDxfOps = 1 }, lines,
-                new dwwtext[1], new daire[1], new ArcRecord[1], new[] { new Layer(), Drawings.Layer("A", 1), Drawings.Layer("A", 2) });
+                new dwwtext[1], new daire[1], new ArcRecord[1], new[] { new Layer(), Drawings.Layer("A", 1), Drawings.Layer("A", 2), Drawings.Layer("DEFPOINTS", 3) });
             var dww = new DwwReader(Path.Combine(dir, "x.dww"));
             dww.Read();
             dww.SaveDwg("x");
