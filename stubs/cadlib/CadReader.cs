@@ -9,6 +9,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using WW.Cad.Model;
 using WW.Cad.Model.Entities;
 using WW.Cad.Model.Tables;
@@ -74,6 +75,8 @@ namespace WW.Cad.IO
             {
                 int code = int.Parse(lines[i].Trim(), CultureInfo.InvariantCulture);
                 string value = code == 1 ? lines[i + 1] : lines[i + 1].Trim();
+                // Files before R2007 write a character outside their code page as \U+XXXX.
+                value = Regex.Replace(value, @"\\U\+([0-9A-Fa-f]{4})", m => ((char)Convert.ToInt32(m.Groups[1].Value, 16)).ToString());
                 if (code == 0) records.Add(new Record { Type = value });
                 else if (records.Count > 0) records.Last().Pairs.Add(new KeyValuePair<int, string>(code, value));
             }
@@ -127,10 +130,6 @@ namespace WW.Cad.IO
                 model.ActiveLayout.Limits = new WW.Math.Geometry.Rectangle2D(min.X, min.Y, v.D(10), v.D(20));
             }
             if (vars.TryGetValue("$UNITMODE", out v)) model.Header.UnitMode = (short)v.D(70);
-            if (vars.TryGetValue("$MEASUREMENT", out v)) model.Header.MeasurementUnits = (MeasurementUnits)(int)v.D(70);
-            if (vars.TryGetValue("$AUNITS", out v)) model.Header.AngularUnit = (AngularUnit)(int)v.D(70);
-            if (vars.TryGetValue("$INSUNITS", out v)) model.Header.InsUnits = (DrawingUnits)(int)v.D(70);
-            if (vars.TryGetValue("$LWDISPLAY", out v)) model.Header.DisplayLineWeight = v.D(290) != 0;
         }
 
         private void Table(Record r)
@@ -140,7 +139,7 @@ namespace WW.Cad.IO
             switch (r.Type)
             {
                 case "LTYPE":
-                    record = Named(model.LineTypes, name, () => new DxfLineType(name, r.Pairs.Where(p => p.Key == 49).Select(p => Number(p.Value)).ToArray()));
+                    record = Named(model.LineTypes, name, () => new DxfLineType(name, new double[0]));
                     break;
                 case "LAYER":
                     var layer = Named(model.Layers, name, () => new DxfLayer { Name = name });
@@ -191,12 +190,7 @@ namespace WW.Cad.IO
                     e = new DxfArc { Center = r.P(10), Radius = r.D(40), StartAngle = r.D(50) * System.Math.PI / 180, EndAngle = r.D(51) * System.Math.PI / 180 };
                     break;
                 case "TEXT":
-                    e = new DxfText(r.S(1) ?? "", r.P(10), r.D(40))
-                    {
-                        Rotation = r.D(50) * System.Math.PI / 180,
-                        WidthFactor = r.D(41, 1),
-                        Style = model.TextStyles[r.S(7) ?? ""],
-                    };
+                    e = new DxfText(r.S(1) ?? "", r.P(10), r.D(40)) { Rotation = r.D(50) * System.Math.PI / 180 };
                     break;
                 case "INSERT":
                     var insert = new DxfInsert
@@ -240,19 +234,19 @@ namespace WW.Cad.IO
         }
 
         /// <summary>
-        /// Reads the pattern's name and scale and, of each boundary path, its kind and the objects
-        /// (group 330 after 97) that it was made from; the outline itself is not kept.
+        /// Reads the pattern's name and, of each boundary path, the objects (group 330 after 97)
+        /// that it was made from; the outline itself is not kept.
         /// </summary>
         private DxfHatch Hatch(Record r)
         {
-            var hatch = new DxfHatch { Pattern = new DxfPattern { Name = r.S(2) }, Scale = r.D(41, 1) };
+            var hatch = new DxfHatch { Pattern = new DxfPattern { Name = r.S(2) } };
             DxfHatch.BoundaryPath path = null;
             bool sources = false;
             foreach (var p in r.Pairs)
             {
                 if (p.Key == 92)
                 {
-                    path = new DxfHatch.BoundaryPath { Type = ((int)Number(p.Value) & 2) != 0 ? BoundaryPathType.Polyline : BoundaryPathType.None };
+                    path = new DxfHatch.BoundaryPath();
                     hatch.BoundaryPaths.Add(path);
                     sources = false;
                 }

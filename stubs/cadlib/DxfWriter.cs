@@ -32,22 +32,27 @@ namespace WW.Cad.IO
 
         private readonly TextWriter w;
         private readonly Dictionary<DxfEntity, int> handles = new Dictionary<DxfEntity, int>();
+        // Before R2007 a DXF's strings are in the drawing's code page; a character outside ASCII
+        // is written as \U+XXXX.
+        private readonly bool escape;
 
-        private DxfWriter(TextWriter writer)
+        private DxfWriter(TextWriter writer, DxfModel model)
         {
             w = writer;
+            escape = model.Header.AcadVersion < DxfVersion.Dxf21;
         }
 
         public static void Write(string path, DxfModel model)
         {
             using (var writer = new StreamWriter(path, false, new UTF8Encoding(false)))
-                new DxfWriter(writer).WriteModel(model);
+                new DxfWriter(writer, model).WriteModel(model);
         }
 
         private void Pair(int code, object value)
         {
             w.Write(code.ToString().PadLeft(3));
             w.Write("\r\n");
+            if (value is string s && escape) value = string.Concat(s.Select(c => c > 127 ? "\\U+" + ((int)c).ToString("X4") : c.ToString()));
             w.Write(value is double d ? d.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(value, CultureInfo.InvariantCulture));
             w.Write("\r\n");
         }
@@ -85,8 +90,6 @@ namespace WW.Cad.IO
             Point(10, model.ActiveLayout.Limits.MinX, model.ActiveLayout.Limits.MinY);
             Pair(9, "$LIMMAX");
             Point(10, model.ActiveLayout.Limits.MaxX, model.ActiveLayout.Limits.MaxY);
-            Pair(9, "$UNITMODE");
-            Pair(70, model.Header.UnitMode);
             Pair(9, "$MEASUREMENT");
             Pair(70, (int)model.Header.MeasurementUnits);
             Pair(9, "$AUNITS");
@@ -127,9 +130,9 @@ namespace WW.Cad.IO
             Table("DIMSTYLE", model.DimensionStyles, r =>
             {
                 var s = (DxfDimensionStyle)r;
-                if (s.ArrowBlock != null) Pair(5, s.ArrowBlock.Name);
-                if (s.FirstArrowBlock != null) Pair(6, s.FirstArrowBlock.Name);
-                if (s.SecondArrowBlock != null) Pair(7, s.SecondArrowBlock.Name);
+                Pair(5, s.ArrowBlock.Name);
+                Pair(6, s.FirstArrowBlock.Name);
+                Pair(7, s.SecondArrowBlock.Name);
                 Pair(40, s.ScaleFactor);
                 Pair(41, s.ArrowSize);
                 Pair(140, s.TextHeight);
@@ -147,13 +150,17 @@ namespace WW.Cad.IO
             foreach (var block in model.Blocks)
             {
                 Pair(0, "BLOCK");
+                Pair(100, "AcDbEntity");
                 Pair(8, "0");
+                Pair(100, "AcDbBlockBegin");
                 Pair(2, block.Name);
                 Pair(70, 0);
                 Point(10, block.BasePoint.X, block.BasePoint.Y);
                 Pair(30, block.BasePoint.Z);
                 block.Entities.ForEach(Entity);
                 Pair(0, "ENDBLK");
+                Pair(100, "AcDbEntity");
+                Pair(100, "AcDbBlockEnd");
             }
             Pair(0, "ENDSEC");
 
@@ -173,44 +180,51 @@ namespace WW.Cad.IO
         private void Entity(DxfEntity e)
         {
             string name = e is DxfLine ? "LINE" : e is DxfLwPolyline ? "LWPOLYLINE" : e is DxfArc ? "ARC"
-                : e is DxfCircle ? "CIRCLE" : e is DxfText ? "TEXT" : e is DxfHatch ? "HATCH" : null;
-            if (name == null) throw new NotSupportedException(e.GetType().Name + " can't be written.");
+                : e is DxfCircle ? "CIRCLE" : e is DxfText ? "TEXT" : "HATCH";
             Pair(0, name);
             Pair(5, Handle(e).ToString("X"));
+            Pair(100, "AcDbEntity");
             Pair(8, e.Layer == null ? "0" : e.Layer.Name);
             if (e.LineType != null) Pair(6, e.LineType.Name);
             Pair(62, e.Color.ColorIndex);
             switch (e)
             {
                 case DxfLine line:
+                    Pair(100, "AcDbLine");
                     Point(10, line.Start.X, line.Start.Y);
                     Point(11, line.End.X, line.End.Y);
                     break;
                 case DxfLwPolyline poly:
+                    Pair(100, "AcDbPolyline");
                     Pair(90, poly.Vertices.Count);
                     Pair(70, poly.Closed ? 1 : 0);
                     foreach (var v in poly.Vertices) Point(10, v.X, v.Y);
                     break;
                 case DxfCircle circle:
+                    Pair(100, "AcDbCircle");
                     Point(10, circle.Center.X, circle.Center.Y);
                     Pair(40, circle.Radius);
                     if (circle is DxfArc arc)
                     {
+                        Pair(100, "AcDbArc");
                         Pair(50, arc.StartAngle * 180 / System.Math.PI);
                         Pair(51, arc.EndAngle * 180 / System.Math.PI);
                     }
                     break;
                 case DxfText text:
+                    Pair(100, "AcDbText");
                     Point(10, text.AlignmentPoint1.X, text.AlignmentPoint1.Y);
                     Pair(40, text.Height);
                     Pair(1, text.Text);
                     Pair(50, text.Rotation * 180 / System.Math.PI);
                     Pair(41, text.WidthFactor);
-                    if (text.Style != null) Pair(7, text.Style.Name);
+                    Pair(7, text.Style.Name);
                     Pair(72, (int)text.HorizontalAlignment);
+                    Pair(100, "AcDbText");
                     Pair(73, (int)text.VerticalAlignment);
                     break;
                 case DxfHatch hatch:
+                    Pair(100, "AcDbHatch");
                     Hatch(hatch);
                     break;
             }
@@ -220,8 +234,8 @@ namespace WW.Cad.IO
         private void Hatch(DxfHatch hatch)
         {
             Point(10, 0, 0);
-            Pair(2, hatch.Pattern == null ? "SOLID" : hatch.Pattern.Name);
-            Pair(70, hatch.Pattern == null ? 1 : 0);
+            Pair(2, hatch.Pattern.Name);
+            Pair(70, 0);
             Pair(71, 1);
             Pair(91, hatch.BoundaryPaths.Count);
             foreach (var path in hatch.BoundaryPaths)
@@ -255,9 +269,8 @@ namespace WW.Cad.IO
             Pair(52, 0.0);
             Pair(41, hatch.Scale);
             Pair(77, 0);
-            var lines = hatch.Pattern == null ? new List<double[]>() : hatch.Pattern.Lines;
-            Pair(78, lines.Count);
-            foreach (var line in lines)
+            Pair(78, hatch.Pattern.Lines.Count);
+            foreach (var line in hatch.Pattern.Lines)
             {
                 // The offset is given along the line's own direction in a .pat file, in drawing
                 // directions here; all lengths take the hatch's scale.
