@@ -115,9 +115,9 @@ namespace zalraria
             return arc;
         }
 
-        public static daire[] Read(int count, BinaryReader reader)
+        public static ArcRecord[] Read(int count, BinaryReader reader)
         {
-            return helper.ReadTypes<daire>(count + 1, reader);
+            return helper.ReadTypes<ArcRecord>(count + 1, reader);
         }
     }
 }

@@ -304,52 +304,62 @@ namespace zalraria
             // FileMode.Create overwrites an existing file of that name.
             FileStream writer = new FileStream(Path.Combine(Path.GetDirectoryName(Filename), dwwfilename + ".dww"), FileMode.Create);
             BinaryWriter binaryWriter = new BinaryWriter(writer);
-            binaryWriter.Write(dwwdims.Length - 1);
-            binaryWriter.Write(dwwlines.Count - 1); //Lines count
-            binaryWriter.Write(dwwtexts.Length-1);
-            binaryWriter.Write(dwwdaires.Count - 1);
-            binaryWriter.Write(dwwarcs.Count - 1);
-            binaryWriter.Write(dwwlayers.Length-1);
-            binaryWriter.Write((float)xlim);
-            binaryWriter.Write((float)ylim);
-            var usearialfont = 0;
-            // The font flag is 1 when any text style uses HandySTA.ttf, and 0 otherwise.
-            foreach (var ts in model.TextStyles)
+            try
             {
-                if(ts.FontFilename=="HandySTA.ttf")
+                binaryWriter.Write(dwwdims.Length - 1);
+                binaryWriter.Write(dwwlines.Count - 1); //Lines count
+                binaryWriter.Write(dwwtexts.Length-1);
+                binaryWriter.Write(dwwdaires.Count - 1);
+                binaryWriter.Write(dwwarcs.Count - 1);
+                binaryWriter.Write(dwwlayers.Length-1);
+                binaryWriter.Write((float)xlim);
+                binaryWriter.Write((float)ylim);
+                var usearialfont = 0;
+                // The font flag is 1 when any text style uses HandySTA.ttf, and 0 otherwise.
+                foreach (var ts in model.TextStyles)
                 {
-                    usearialfont = 1;
-                    break;
+                    if(ts.FontFilename=="HandySTA.ttf")
+                    {
+                        usearialfont = 1;
+                        break;
+                    }
                 }
-            }
-            binaryWriter.Write(usearialfont);
-            binaryWriter.Write((int)model.Header.UnitMode);            
-            DxfAppId app;
-            model.AppIds.TryGetValue(helper.apname, out app);
-            // The app id's first extended value is written as a float. Without the app id, 0 is
-            // written.
-            if (app != null)
-            {
-                var ext = app.ExtendedDataCollection.Get(model, helper.apname);
-                if (ext.Values.Count > 0)
+                binaryWriter.Write(usearialfont);
+                binaryWriter.Write((int)model.Header.UnitMode);            
+                DxfAppId app;
+                model.AppIds.TryGetValue(helper.apname, out app);
+                // The app id's first extended value is written as a float. Without the app id or
+                // its values, 0 is written.
+                if (app != null)
                 {
-                    binaryWriter.Write((float)(double)ext.Values[0].ValueObject);
+                    var ext = app.ExtendedDataCollection.Get(model, helper.apname);
+                    if (ext != null && ext.Values.Count > 0)
+                    {
+                        binaryWriter.Write((float)(double)ext.Values[0].ValueObject);
+                    }
+                    else
+                    {
+                        binaryWriter.Write((float)0);
+                    }
                 }
+                else
+                {
+                    binaryWriter.Write((float)0);
+                }
+                binaryWriter.Write((int)0);
+                binaryWriter.Write((int)model.Header.AcadVersion);                        
+                helper.WriteTypes<Line>(dwwlinesarray, binaryWriter);
+                helper.WriteTypes<dwwtext>(dwwtexts.ToArray(), binaryWriter);
+                helper.WriteTypes<daire>(dwwdairesarray, binaryWriter);
+                helper.WriteTypes<ArcRecord>(dwwarcsarray, binaryWriter);
+                helper.WriteTypes<Layer>(dwwlayers, binaryWriter);
+                helper.WriteTypes<Dim>(dwwdims, binaryWriter);
+                writer.Flush();
             }
-            else
+            finally
             {
-                binaryWriter.Write((float)0);
+                binaryWriter.Dispose();
             }
-            binaryWriter.Write((int)0);
-            binaryWriter.Write((int)model.Header.AcadVersion);                        
-            helper.WriteTypes<Line>(dwwlinesarray, binaryWriter);
-            helper.WriteTypes<dwwtext>(dwwtexts.ToArray(), binaryWriter);
-            helper.WriteTypes<daire>(dwwdairesarray, binaryWriter);
-            helper.WriteTypes<ArcRecord>(dwwarcsarray, binaryWriter);
-            helper.WriteTypes<Layer>(dwwlayers, binaryWriter);
-            helper.WriteTypes<Dim>(dwwdims, binaryWriter);
-            writer.Flush();
-            binaryWriter.Dispose();
         }
     }
 }

@@ -149,7 +149,7 @@ namespace zalraria
 
             model.Header.MeasurementUnits = MeasurementUnits.Metric;
             model.Header.AngularUnit = AngularUnit.DecimalDegrees;
-            model.Header.InsUnits = DrawingUnits.Inches;
+            model.Header.InsUnits = DrawingUnits.Meters;
 
             var scale = 0.85;
             var stilname = "RomanSTA";
@@ -182,16 +182,20 @@ namespace zalraria
 
             // Slot 0 is skipped, as in every loop below except polylines. DEFPOINTS is not
             // created. When a name already exists, the records' layer indices are moved to the
-            // existing layer.
+            // existing layer; when a layer lands at another index than its slot, to that index.
             for (int i = 1; i < layerlar.Length; i++)
             {
-                if (layerlar[i].GetString().ToUpper() != "DEFPOINTS")
+                if (layerlar[i].GetString().ToUpperInvariant() != "DEFPOINTS")
                 {
                     layerlar[i].CreateLayer(model, out int? layernewindex);
 
                     if (layernewindex.HasValue)
                     {
-                        helper.changedlayer((short)i, (short)layernewindex, Lines, Pollines, arcs, daireler);
+                        helper.changedlayer((short)i, (short)layernewindex, Lines, Pollines, arcs, daireler, yazılar, dims);
+                    }
+                    else if (model.Layers.Count - 1 != i)
+                    {
+                        helper.changedlayer((short)i, (short)(model.Layers.Count - 1), Lines, Pollines, arcs, daireler, yazılar, dims);
                     }
                 }
 
@@ -241,6 +245,11 @@ namespace zalraria
             for (int i = 1; i < yazılar.Length; i++)
             {
                 yazılar[i].CreateEntity(model, data, stil, scale, app);
+            }
+
+            for (int i = 1; i < dims.Length; i++)
+            {
+                dims[i].CreateEntity(model, data);
             }
 
             model.DefaultMLeaderStyle = null;
@@ -299,36 +308,41 @@ namespace zalraria
             reader = new BinaryReader(fStream, Encoding.ASCII);
 
 
-            // Field order must match the file header exactly. Each count is the last index, so
-            // every array holds count + 1 records, slot 0 included.
-            data.Dimsa = reader.ReadInt32();
-            data.LINSA = reader.ReadInt32();
-            data.TEXSA = reader.ReadInt32();
-            data.DAISA = reader.ReadInt32();
-            data.ARCSA = reader.ReadInt32();
-            data.LAYERSA = reader.ReadInt32();
-            data.XLIM = reader.ReadSingle();
-            data.YLIM = reader.ReadSingle();
-            data.FontTyp = reader.ReadInt32();
-            data.DwgUnit = reader.ReadInt32();
-            data.APLOL = reader.ReadSingle();
-            data.DwgDxfOps = reader.ReadInt32();
-            data.DwgVerOps = reader.ReadInt32();
+            try
+            {
+                // Field order must match the file header exactly. Each count is the last index, so
+                // every array holds count + 1 records, slot 0 included.
+                data.Dimsa = reader.ReadInt32();
+                data.LINSA = reader.ReadInt32();
+                data.TEXSA = reader.ReadInt32();
+                data.DAISA = reader.ReadInt32();
+                data.ARCSA = reader.ReadInt32();
+                data.LAYERSA = reader.ReadInt32();
+                data.XLIM = reader.ReadSingle();
+                data.YLIM = reader.ReadSingle();
+                data.FontTyp = reader.ReadInt32();
+                data.DwgUnit = reader.ReadInt32();
+                data.APLOL = reader.ReadSingle();
+                data.DwgDxfOps = reader.ReadInt32();
+                data.DwgVerOps = reader.ReadInt32();
 
-            // Record blocks follow the header in this order: lines, texts, circles, arcs, layers,
-            // dims.
-            Lines = helper.ReadTypes<Line>(data.LINSA + 1, reader);
-            yazılar = helper.ReadTypes<dwwtext>(data.TEXSA + 1, reader);
-            daireler = helper.ReadTypes<daire>(data.DAISA + 1, reader);
-            arcs = helper.ReadTypes<ArcRecord>(data.ARCSA + 1, reader);
-            layerlar = helper.ReadTypes<Layer>(data.LAYERSA + 1, reader);
-            dims = helper.ReadTypes<Dim>(data.Dimsa + 1, reader);
+                // Record blocks follow the header in this order: lines, texts, circles, arcs,
+                // layers, dims.
+                Lines = helper.ReadTypes<Line>(data.LINSA + 1, reader);
+                yazılar = helper.ReadTypes<dwwtext>(data.TEXSA + 1, reader);
+                daireler = helper.ReadTypes<daire>(data.DAISA + 1, reader);
+                arcs = helper.ReadTypes<ArcRecord>(data.ARCSA + 1, reader);
+                layerlar = helper.ReadTypes<Layer>(data.LAYERSA + 1, reader);
+                dims = helper.ReadTypes<Dim>(data.Dimsa + 1, reader);
 
-            // This needs the Lines array already read, since polylines are built from it.
-            Pollines = PolyLine.CreatePolylines(Lines);
-
-            reader.Dispose();
-            fStream.Dispose();
+                // This needs the Lines array already read, since polylines are built from it.
+                Pollines = PolyLine.CreatePolylines(Lines);
+            }
+            finally
+            {
+                reader.Dispose();
+                fStream.Dispose();
+            }
 
         }
 

@@ -30,6 +30,7 @@ namespace zalraria
             {
                 this.txtinput.Text = ofd.FileName;
             }
+            ofd.Dispose();
         }
 
         /// <summary>
@@ -97,9 +98,9 @@ namespace zalraria
         {
             try
             {
-                // Copies the chosen drawing to the path with "dwg" replaced by "t2", overwriting
+                // Copies the chosen drawing to the same path with the extension "t2", overwriting
                 // any existing file. The form closes only after a successful copy.
-                File.Copy(this.txtinput.Text, this.txtinput.Text.Replace("dwg", "t2"), true);
+                File.Copy(this.txtinput.Text, Path.ChangeExtension(this.txtinput.Text, "t2"), true);
                 MessageBox.Show("Transfer to Program Folder succeed! Please use this file.");
                 this.Close();
             }

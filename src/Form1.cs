@@ -32,6 +32,8 @@ namespace zalraria
             k2.SetValue("ZalraRia", this.Handle);
             k2.SetValue("ButtonHwnd", this.button1.Handle);
             k2.SetValue("TextHwnd", this.textBox1.Handle);
+            k2.Close();
+            kay.Close();
         }
         protected override void OnLoad(EventArgs e)
         {

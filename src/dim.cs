@@ -66,5 +66,30 @@ namespace zalraria
         {
             Layer -= 1;
         }
+
+        /// <summary>
+        /// Reverses CreateLine: y is flipped back with data.YLIM, and DimType 1 gives a linear
+        /// dimension turned by Rotation degrees. The look and scale come from the model's current
+        /// dimension style.
+        /// </summary>
+        public DxfEntity CreateEntity(DxfModel model, DrawingData data)
+        {
+            DxfDimension.Aligned temp;
+            if (DimType == 1)
+            {
+                temp = new DxfDimension.Linear { Rotation = Rotation * System.Math.PI / 180 };
+            }
+            else
+            {
+                temp = new DxfDimension.Aligned();
+            }
+            temp.ExtensionLine1StartPoint = new Point3D(StartX, data.YLIM - StartY, 0);
+            temp.ExtensionLine2StartPoint = new Point3D(EndX, data.YLIM - EndY, 0);
+            temp.DimensionLineLocation = new Point3D(LineX, data.YLIM - LineY, 0);
+            temp.DimensionStyle = model.CurrentDimensionStyle;
+            temp.Layer = helper.getlayer(model, Layer);
+            model.Entities.Add(temp);
+            return temp;
+        }
     }
 }

@@ -35,9 +35,9 @@ namespace zalraria
 
 
         /// <summary>
-        /// Only lines, polylines, arcs and circles are rewritten. Texts keep their layer index.
+        /// Moves every record on oldlayer to newlayer.
         /// </summary>
-        public static void changedlayer(short oldlayer, short newlayer, Line[] lines, PolyLine[] polylines, ArcRecord[] arcs, daire[] daireler)
+        public static void changedlayer(short oldlayer, short newlayer, Line[] lines, PolyLine[] polylines, ArcRecord[] arcs, daire[] daireler, dwwtext[] yazılar, Dim[] dims)
         {
             for (int i = 0; i < lines.Length; i++)
             {
@@ -70,6 +70,22 @@ namespace zalraria
                 if (daireler[i].LayerIndex == oldlayer)
                 {
                     daireler[i].LayerIndex = newlayer;
+                }
+            }
+
+            for (int i = 0; i < yazılar.Length; i++)
+            {
+                if (yazılar[i].Layer == oldlayer)
+                {
+                    yazılar[i].Layer = newlayer;
+                }
+            }
+
+            for (int i = 0; i < dims.Length; i++)
+            {
+                if (dims[i].Layer == oldlayer)
+                {
+                    dims[i].Layer = newlayer;
                 }
             }
 

@@ -70,7 +70,8 @@ namespace tests
         [Fact]
         public void Cad_CopiesTheDwgAsT2_SaysSoAndCloses_OrShowsTheErrorAndStays()
         {
-            var drawing = Path.Combine(dir, "plan.dwg");
+            // Only the extension changes, in any letter case, not a folder named dwg.
+            var drawing = Path.Combine(Directory.CreateDirectory(Path.Combine(dir, "dwg")).FullName, "plan.DWG");
             File.WriteAllText(drawing, "drawing");
             var form = new adww::zalraria.Form1();
             form.Show();
@@ -80,7 +81,7 @@ namespace tests
             Assert.False(form.IsDisposed);
             Find(form, "txtinput").Text = drawing;
             Assert.True(Drawings.ClosingMessageBox(btncad.PerformClick));
-            Assert.Equal("drawing", File.ReadAllText(Path.Combine(dir, "plan.t2")));
+            Assert.Equal("drawing", File.ReadAllText(Path.Combine(dir, "dwg", "plan.t2")));
             Assert.True(form.IsDisposed);
         }
     }

@@ -46,11 +46,21 @@ namespace tests
         static readonly daire[] daireler = { new daire(), new daire { CenterX = 150, CenterY = 30, Radius = 5, LayerIndex = 1, AcColor = 1, HatchTyp = 1, MemoryType = 2, Memno = 3, KindCode = 4, Group = 5, OFF = 6 } };
         static readonly ArcRecord[] arcs = { new ArcRecord(), new ArcRecord { CenterX = 80, CenterY = 70, Radius = 10, StartAngle = 30, EndAngle = 120, LayerIndex = 2, AcColor = 4, PenStyle = 2, MemoryType = 1, Memno = 2, KindCode = 3, Group = 4, OFF = 5 } };
         static readonly Layer[] layers = { new Layer(), Drawings.Layer("DUVAR", 3, "CENTER"), Drawings.Layer("AKS", 5) };
+        static readonly Dim[] dims = { new Dim(), new Dim { StartX = 10, StartY = 20, EndX = 60, EndY = 20, LineX = 35, LineY = 10, Layer = 2, DimText = 50 },
+            new Dim { DimType = 1, Rotation = 90, StartX = 150, StartY = 30, EndX = 160, EndY = 60, LineX = 170, LineY = 45, Layer = 1, DimText = 30 } };
+
+        /// <summary>
+        /// What a dimension record keeps of its entity: the rest comes from the "sta" style.
+        /// </summary>
+        static (byte, float, float, float, float, float, float, short, float, float) Geometry(Dim d)
+        {
+            return (d.DimType, d.StartX, d.StartY, d.EndX, d.EndY, d.LineX, d.LineY, d.Layer, d.Rotation, d.DimText);
+        }
 
         void WriteSample(string name, int dwgDxfOps)
         {
             var header = new DrawingData { XLIM = 200, YLIM = 100, FontTyp = 1, DwgUnit = 1, APLOL = 1.5f, DwgDxfOps = dwgDxfOps };
-            Drawings.WriteDww(P(name), header, lines, texts, daireler, arcs, layers);
+            Drawings.WriteDww(P(name), header, lines, texts, daireler, arcs, layers, dims);
         }
 
         [Fact]
@@ -81,6 +91,7 @@ namespace tests
             var text = model.Entities.OfType<DxfText>().Single();
             Assert.Equal(100 - 40, text.AlignmentPoint1.Y, 3);
             Assert.Equal(0.25, text.Height, 6);
+            Assert.Equal(new[] { "sta", "sta" }, model.Entities.OfType<DxfDimension>().Select(d => d.DimensionStyle.Name));
 
             Run(P("plan.dxf"), @"\\exit");
             var back = new DwwReader(P("plan.dww"));
@@ -93,6 +104,7 @@ namespace tests
             Assert.Equal(arcs.Skip(1), back.arcs.Skip(1));
             Assert.Equal(new[] { "0", "DUVAR", "AKS" }, back.layerlar.Select(l => l.GetString()));
             Assert.Equal(layers.Skip(1), back.layerlar.Skip(1));
+            Assert.Equal(dims.Skip(1).Select(Geometry), back.dims.Skip(1).Select(Geometry));
         }
 
         [Fact]
@@ -137,7 +149,8 @@ namespace tests
         public void Dxf_BecomesDww_WithInsertsExplodedWhereTheyShow_AndDimensions()
         {
             Drawings.WriteDxf(P("kat.dxf"),
-                0, "SECTION", 2, "TABLES", 0, "TABLE", 2, "LAYER", 0, "LAYER", 2, "KAPI", 62, 1, 0, "ENDTAB", 0, "ENDSEC",
+                0, "SECTION", 2, "TABLES", 0, "TABLE", 2, "LAYER", 0, "LAYER", 2, "KAPI", 62, 1, 0, "ENDTAB",
+                0, "TABLE", 2, "APPID", 0, "APPID", 2, helper.apname, 70, 0, 0, "ENDTAB", 0, "ENDSEC",
                 0, "SECTION", 2, "BLOCKS",
                 0, "BLOCK", 2, "INNER", 10, 0, 20, 0, 0, "LINE", 8, "KAPI", 10, 0, 20, 0, 11, 1, 21, 0, 0, "ENDBLK",
                 0, "BLOCK", 2, "OUTER", 10, 1, 20, 1, 0, "LINE", 8, "KAPI", 10, 1, 20, 1, 11, 3, 21, 1,

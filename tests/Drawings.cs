@@ -15,11 +15,11 @@ namespace tests
     /// </summary>
     static class Drawings
     {
-        public static void WriteDww(string path, DrawingData d, Line[] lines, dwwtext[] texts, daire[] daireler, ArcRecord[] arcs, Layer[] layers)
+        public static void WriteDww(string path, DrawingData d, Line[] lines, dwwtext[] texts, daire[] daireler, ArcRecord[] arcs, Layer[] layers, Dim[] dims)
         {
             using (var w = new BinaryWriter(File.Create(path)))
             {
-                foreach (var count in new[] { 0, lines.Length - 1, texts.Length - 1, daireler.Length - 1, arcs.Length - 1, layers.Length - 1 })
+                foreach (var count in new[] { dims.Length - 1, lines.Length - 1, texts.Length - 1, daireler.Length - 1, arcs.Length - 1, layers.Length - 1 })
                     w.Write(count);
                 w.Write(d.XLIM);
                 w.Write(d.YLIM);
@@ -33,7 +33,7 @@ namespace tests
                 helper.WriteTypes(daireler, w);
                 helper.WriteTypes(arcs, w);
                 helper.WriteTypes(layers, w);
-                helper.WriteTypes(new Dim[1], w);
+                helper.WriteTypes(dims, w);
             }
         }
 

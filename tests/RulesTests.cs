@@ -32,19 +32,19 @@ namespace tests
         }
 
         [Fact]
-        public void DwwLayerNamedTwice_MovesItsRecordsToTheFirst_AndDefpointsIsNotCreated()
+        public void DwwLayerNamedTwice_MovesItsRecordsToTheFirst_AndDefpointsIsNotCreated_AndLaterLayersKeepTheirRecords()
         {
             var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
-            var lines = new[] { new Line(), new Line { EndX = 1, LayerIndex = 2 } };
-            Drawings.WriteDww(Path.Combine(dir, "x.dww"), new DrawingData { XLIM = 10, YLIM = 10, DwgDxfOps = 1 }, lines,
-                new dwwtext[1], new daire[1], new ArcRecord[1], new[] { new Layer(), Drawings.Layer("A", 1), Drawings.Layer("A", 2), Drawings.Layer("DEFPOINTS", 3) });
+            var lines = new[] { new Line(), new Line { EndX = 1, LayerIndex = 2 }, new Line { EndX = 2, LayerIndex = 4 } };
+            Drawings.WriteDww(Path.Combine(dir, "x.dww"), new DrawingData { XLIM = 10, YLIM = 10, DwgDxfOps = 1 }, lines, new[] { new dwwtext(), Drawings.Text("B", 0, 0, 100, 0, 4) },
+                new daire[1], new ArcRecord[1], new[] { new Layer(), Drawings.Layer("A", 1), Drawings.Layer("A", 2), Drawings.Layer("DEFPOINTS", 3), Drawings.Layer("B", 4) }, new Dim[1]);
             var dww = new DwwReader(Path.Combine(dir, "x.dww"));
             dww.Read();
             dww.SaveDwg("x");
             var model = CadReader.Read(Path.Combine(dir, "x.dxf"));
             Directory.Delete(dir, true);
-            Assert.Equal("A", model.Entities.OfType<DxfLine>().Single().Layer.Name);
-            Assert.Equal(new[] { "0", "A" }, model.Layers.Select(l => l.Name));
+            Assert.Equal(new[] { "A", "B", "B" }, model.Entities.Where(e => e is DxfLine || e is DxfText).Select(e => e.Layer.Name));
+            Assert.Equal(new[] { "0", "A", "B" }, model.Layers.Select(l => l.Name));
         }
     }
 }

@@ -180,7 +180,7 @@ namespace WW.Cad.IO
         private void Entity(DxfEntity e)
         {
             string name = e is DxfLine ? "LINE" : e is DxfLwPolyline ? "LWPOLYLINE" : e is DxfArc ? "ARC"
-                : e is DxfCircle ? "CIRCLE" : e is DxfText ? "TEXT" : "HATCH";
+                : e is DxfCircle ? "CIRCLE" : e is DxfText ? "TEXT" : e is DxfDimension ? "DIMENSION" : "HATCH";
             Pair(0, name);
             Pair(5, Handle(e).ToString("X"));
             Pair(100, "AcDbEntity");
@@ -222,6 +222,21 @@ namespace WW.Cad.IO
                     Pair(72, (int)text.HorizontalAlignment);
                     Pair(100, "AcDbText");
                     Pair(73, (int)text.VerticalAlignment);
+                    break;
+                case DxfDimension.Aligned dim:
+                    // Type 0 is a rotated (linear) dimension, 1 an aligned one.
+                    Pair(100, "AcDbDimension");
+                    Point(10, dim.DimensionLineLocation.X, dim.DimensionLineLocation.Y);
+                    Pair(70, dim is DxfDimension.Linear ? 0 : 1);
+                    Pair(3, dim.DimensionStyle.Name);
+                    Pair(100, "AcDbAlignedDimension");
+                    Point(13, dim.ExtensionLine1StartPoint.X, dim.ExtensionLine1StartPoint.Y);
+                    Point(14, dim.ExtensionLine2StartPoint.X, dim.ExtensionLine2StartPoint.Y);
+                    if (dim is DxfDimension.Linear linear)
+                    {
+                        Pair(50, linear.Rotation * 180 / System.Math.PI);
+                        Pair(100, "AcDbRotatedDimension");
+                    }
                     break;
                 case DxfHatch hatch:
                     Pair(100, "AcDbHatch");

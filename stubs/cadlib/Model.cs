@@ -45,7 +45,7 @@ namespace WW.Cad.Model
 
     public enum AngularUnit { DecimalDegrees }
 
-    public enum DrawingUnits { Unitless, Inches }
+    public enum DrawingUnits { Unitless, Inches, Meters = 6 }
 
     public enum ReferenceResolutionType { IgnoreMissing }
 
