@@ -330,17 +330,10 @@ namespace zalraria
                 model.AppIds.TryGetValue(helper.apname, out app);
                 // The app id's first extended value is written as a float. Without the app id or
                 // its values, 0 is written.
-                if (app != null)
+                var ext = app == null ? null : app.ExtendedDataCollection.Get(model, helper.apname);
+                if (ext != null && ext.Values.Count > 0)
                 {
-                    var ext = app.ExtendedDataCollection.Get(model, helper.apname);
-                    if (ext != null && ext.Values.Count > 0)
-                    {
-                        binaryWriter.Write((float)(double)ext.Values[0].ValueObject);
-                    }
-                    else
-                    {
-                        binaryWriter.Write((float)0);
-                    }
+                    binaryWriter.Write((float)(double)ext.Values[0].ValueObject);
                 }
                 else
                 {

@@ -189,13 +189,11 @@ namespace zalraria
                 {
                     layerlar[i].CreateLayer(model, out int? layernewindex);
 
-                    if (layernewindex.HasValue)
+                    // A new layer is added last.
+                    int newindex = layernewindex ?? model.Layers.Count - 1;
+                    if (newindex != i)
                     {
-                        helper.changedlayer((short)i, (short)layernewindex, Lines, Pollines, arcs, daireler, yazılar, dims);
-                    }
-                    else if (model.Layers.Count - 1 != i)
-                    {
-                        helper.changedlayer((short)i, (short)(model.Layers.Count - 1), Lines, Pollines, arcs, daireler, yazılar, dims);
+                        helper.changedlayer((short)i, (short)newindex, Lines, Pollines, arcs, daireler, yazılar, dims);
                     }
                 }
 
