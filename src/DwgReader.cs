@@ -109,11 +109,11 @@ namespace zalraria
                         var trans = insert.insert.BlockInsertionTransformations;
                         // BlockInsertionTransformations holds one matrix per row and column of an
                         // array insert, so every cell gets its own copy of the entity.
-                        var aa = trans.GetUpperBound(0);
-                        var bb = trans.GetUpperBound(1);
-                        for (int row = trans.GetLowerBound(0); row <= aa; row++)
+                        var lastrow = trans.GetUpperBound(0);
+                        var lastcol = trans.GetUpperBound(1);
+                        for (int row = trans.GetLowerBound(0); row <= lastrow; row++)
                         {
-                            for (int col = trans.GetLowerBound(1); col <= bb; col++)
+                            for (int col = trans.GetLowerBound(1); col <= lastcol; col++)
                             {
                                 var trmatrix = trans[row,col];
                                 if (entity is DxfInsert)
@@ -237,11 +237,11 @@ namespace zalraria
             }
             var dwwdaires = new List<daire>();
             dwwdaires.Add(new daire());
-            var kkk = daires.Keys.ToArray();
-            var vvv = daires.Values.ToArray();
-            for (int i = 0; i < kkk.Length; i++)
+            var dairekeys = daires.Keys.ToArray();
+            var dairevals = daires.Values.ToArray();
+            for (int i = 0; i < dairekeys.Length; i++)
             {
-                var newdaire = daire.CreateLine(model, kkk[i], ylim, vvv[i]);
+                var newdaire = daire.CreateLine(model, dairekeys[i], ylim, dairevals[i]);
                 if (newdaire != null) dwwdaires.Add(newdaire.Value);
             }
             var dwwarcs = new List<ArcRecord>();
@@ -314,17 +314,17 @@ namespace zalraria
                 binaryWriter.Write(dwwlayers.Length-1);
                 binaryWriter.Write((float)xlim);
                 binaryWriter.Write((float)ylim);
-                var usearialfont = 0;
+                var usehandyfont = 0;
                 // The font flag is 1 when any text style uses HandySTA.ttf, and 0 otherwise.
                 foreach (var ts in model.TextStyles)
                 {
                     if(ts.FontFilename=="HandySTA.ttf")
                     {
-                        usearialfont = 1;
+                        usehandyfont = 1;
                         break;
                     }
                 }
-                binaryWriter.Write(usearialfont);
+                binaryWriter.Write(usehandyfont);
                 binaryWriter.Write((int)model.Header.UnitMode);            
                 DxfAppId app;
                 model.AppIds.TryGetValue(helper.apname, out app);

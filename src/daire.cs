@@ -29,45 +29,45 @@ namespace zalraria
         /// Returns null when the center lies outside helper.minfloat..helper.maxfloat. Y is flipped
         /// against ylim: ylim 297 and center Y 50 give CenterY 247.
         /// </summary>
-        public static daire? CreateLine(DxfModel model, DxfCircle arc, double ylim, bool ishatch)
+        public static daire? CreateLine(DxfModel model, DxfCircle circle, double ylim, bool ishatch)
         {
-            if (arc.Center.X > helper.maxfloat || arc.Center.X < helper.minfloat) return null;
-            if (arc.Center.Y > helper.maxfloat || arc.Center.Y < helper.minfloat) return null;
-            var arcline = new daire();
-            arcline.CenterX = (float)arc.Center.X;
-            arcline.CenterY = (float)(ylim - arc.Center.Y);
-            arcline.Radius = (float)arc.Radius;
+            if (circle.Center.X > helper.maxfloat || circle.Center.X < helper.minfloat) return null;
+            if (circle.Center.Y > helper.maxfloat || circle.Center.Y < helper.minfloat) return null;
+            var circleline = new daire();
+            circleline.CenterX = (float)circle.Center.X;
+            circleline.CenterY = (float)(ylim - circle.Center.Y);
+            circleline.Radius = (float)circle.Radius;
             // One above the position in model.Layers, taken back by layerazalt when layer "0" is
             // written first.
-            arcline.LayerIndex = (short)(model.Layers.IndexOf(arc.Layer) + 1);
-            if (arc.LineType != null)
+            circleline.LayerIndex = (short)(model.Layers.IndexOf(circle.Layer) + 1);
+            if (circle.LineType != null)
             {
-                if (arc.LineType.Name == "CENTER")
+                if (circle.LineType.Name == "CENTER")
                 {
-                    arcline.PenStyle = 3;
+                    circleline.PenStyle = 3;
                 }
-                else if (arc.LineType.Name == "HIDDEN")
+                else if (circle.LineType.Name == "HIDDEN")
                 {
-                    arcline.PenStyle = 2;
+                    circleline.PenStyle = 2;
                 }
             }
-            arcline.AcColor = (byte)arc.Color.ColorIndex;
+            circleline.AcColor = (byte)circle.Color.ColorIndex;
             if (ishatch)
             {
-                arcline.HatchTyp = 1;
+                circleline.HatchTyp = 1;
             }
-            var extended = arc.ExtendedDataCollection.Get(model, helper.apname);
+            var extended = circle.ExtendedDataCollection.Get(model, helper.apname);
             if (extended != null)
             {
                 // Values are read by position with direct casts, so they must have the order and
                 // types that CreateEntity writes.
-                arcline.MemoryType = ((byte[])extended.Values[0].ValueObject)[0];
-                arcline.Memno = (int)extended.Values[1].ValueObject;
-                arcline.KindCode = (short)extended.Values[2].ValueObject;
-                arcline.Group = (short)extended.Values[3].ValueObject;
-                arcline.OFF = (short)extended.Values[4].ValueObject;
+                circleline.MemoryType = ((byte[])extended.Values[0].ValueObject)[0];
+                circleline.Memno = (int)extended.Values[1].ValueObject;
+                circleline.KindCode = (short)extended.Values[2].ValueObject;
+                circleline.Group = (short)extended.Values[3].ValueObject;
+                circleline.OFF = (short)extended.Values[4].ValueObject;
             }
-            return arcline;
+            return circleline;
         }
 
         public void layerazalt()
@@ -76,18 +76,18 @@ namespace zalraria
         }
         public DxfEntity CreateEntity(DxfModel model, DrawingData data, DxfPattern[] pattern, DxfAppId app)
         {
-            var daire = new DxfCircle();
-            daire.Center = new WW.Math.Point3D(CenterX, data.YLIM - CenterY, 0);
-            daire.Radius = Radius;
-            helper.setcolor(daire, AcColor);
-            daire.Layer = helper.getlayer(model, LayerIndex);
+            var circle = new DxfCircle();
+            circle.Center = new WW.Math.Point3D(CenterX, data.YLIM - CenterY, 0);
+            circle.Radius = Radius;
+            helper.setcolor(circle, AcColor);
+            circle.Layer = helper.getlayer(model, LayerIndex);
             if (PenStyle == 3)
             {
-                daire.LineType = model.LineTypes["CENTER"];
+                circle.LineType = model.LineTypes["CENTER"];
             }
             else if (PenStyle == 2)
             {
-                daire.LineType = model.LineTypes["HIDDEN"];
+                circle.LineType = model.LineTypes["HIDDEN"];
             }
             DxfExtendedData dxfExtendedData = new DxfExtendedData(app);
             DxfExtendedData.BinaryData op0 = new DxfExtendedData.BinaryData(new byte[] { MemoryType });
@@ -100,8 +100,8 @@ namespace zalraria
             dxfExtendedData.Values.Add(op3);
             DxfExtendedData.Int16 op4 = new DxfExtendedData.Int16((short)OFF);
             dxfExtendedData.Values.Add(op4);
-            daire.ExtendedDataCollection.Add(dxfExtendedData);
-            model.Entities.Add(daire);
+            circle.ExtendedDataCollection.Add(dxfExtendedData);
+            model.Entities.Add(circle);
             // pattern must hold at least HatchTyp + 1 entries. The hatch is red, goes on the first
             // layer and is added after its circle.
             if (HatchTyp > 0)
@@ -114,7 +114,7 @@ namespace zalraria
                 // The circle is linked as the boundary object and is also given as a full 0..2π
                 // arc edge with the same center and radius, so the hatch carries its own geometry.
                 var bp1 = new DxfHatch.BoundaryPath();
-                bp1.BoundaryObjects.Add(daire);
+                bp1.BoundaryObjects.Add(circle);
                 bp1.Type = BoundaryPathType.None;
                 dxfHatch.BoundaryPaths.Add(bp1);
                 //add arc edge
@@ -126,7 +126,7 @@ namespace zalraria
                 bp1.Edges.Add(edge1);
                 model.Entities.Add(dxfHatch);
             }
-            return daire;
+            return circle;
         }
 
         public static daire[] Read(int count, BinaryReader reader)

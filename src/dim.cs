@@ -26,40 +26,40 @@ namespace zalraria
         /// Builds a record from an aligned or linear dimension, with y flipped against ylim. Layer
         /// is stored one above the model index, and layerazalt subtracts that one again.
         /// </summary>
-        public static Dim CreateLine(DxfModel model, DxfDimension.Aligned line,double ylim)
+        public static Dim CreateLine(DxfModel model, DxfDimension.Aligned dimension,double ylim)
         {
-            Dim temp = new Dim();
+            Dim dim = new Dim();
 
-            temp.StartX=(float)line.ExtensionLine1StartPoint.X;
-            temp.StartY = (float)(ylim - line.ExtensionLine1StartPoint.Y);
-            temp.EndX = (float)line.ExtensionLine2StartPoint.X;
-            temp.EndY = (float)(ylim - line.ExtensionLine2StartPoint.Y);
-            temp.LineX = (float)line.DimensionLineLocation.X;
-            temp.LineY = (float)(ylim - line.DimensionLineLocation.Y);
-            temp.ScaleFactor = (float)line.DimensionStyleOverrides.LinearScaleFactor;
-            temp.Layer = (short)(model.Layers.IndexOf(line.Layer) + 1);
+            dim.StartX=(float)dimension.ExtensionLine1StartPoint.X;
+            dim.StartY = (float)(ylim - dimension.ExtensionLine1StartPoint.Y);
+            dim.EndX = (float)dimension.ExtensionLine2StartPoint.X;
+            dim.EndY = (float)(ylim - dimension.ExtensionLine2StartPoint.Y);
+            dim.LineX = (float)dimension.DimensionLineLocation.X;
+            dim.LineY = (float)(ylim - dimension.DimensionLineLocation.Y);
+            dim.ScaleFactor = (float)dimension.DimensionStyleOverrides.LinearScaleFactor;
+            dim.Layer = (short)(model.Layers.IndexOf(dimension.Layer) + 1);
             // Text height and arrow size are multiplied by the style ScaleFactor to give drawing
             // units.
-            temp.TextH =(float) (line.DimensionStyleOverrides.TextHeight*line.DimensionStyle.ScaleFactor);
-            temp.DimText =(float) line.GetMeasurement();
+            dim.TextH =(float) (dimension.DimensionStyleOverrides.TextHeight*dimension.DimensionStyle.ScaleFactor);
+            dim.DimText =(float) dimension.GetMeasurement();
 
-            if (line is DxfDimension.Linear linear)
+            if (dimension is DxfDimension.Linear linear)
             {
                 // Radians are converted to degrees. Only linear dimensions get DimType 1; aligned
                 // ones keep 0.
-                temp.Rotation =(float) (linear.Rotation * 180/System.Math.PI);
-                temp.DimType = 1;
+                dim.Rotation =(float) (linear.Rotation * 180/System.Math.PI);
+                dim.DimType = 1;
             }
             else
             {
-                temp.Rotation = 0;
-                temp.DimLength = 0;
+                dim.Rotation = 0;
+                dim.DimLength = 0;
             }
 
-            temp.ArrowSize = (float)(line.DimensionStyleOverrides.ArrowSize * line.DimensionStyle.ScaleFactor);
+            dim.ArrowSize = (float)(dimension.DimensionStyleOverrides.ArrowSize * dimension.DimensionStyle.ScaleFactor);
             // In both branches DimLength ends up equal to the measured value.
-            temp.DimLength =(float) line.GetMeasurement();
-            return temp;
+            dim.DimLength =(float) dimension.GetMeasurement();
+            return dim;
         }
 
         public void layerazalt()
@@ -74,22 +74,22 @@ namespace zalraria
         /// </summary>
         public DxfEntity CreateEntity(DxfModel model, DrawingData data)
         {
-            DxfDimension.Aligned temp;
+            DxfDimension.Aligned dimension;
             if (DimType == 1)
             {
-                temp = new DxfDimension.Linear { Rotation = Rotation * System.Math.PI / 180 };
+                dimension = new DxfDimension.Linear { Rotation = Rotation * System.Math.PI / 180 };
             }
             else
             {
-                temp = new DxfDimension.Aligned();
+                dimension = new DxfDimension.Aligned();
             }
-            temp.ExtensionLine1StartPoint = new Point3D(StartX, data.YLIM - StartY, 0);
-            temp.ExtensionLine2StartPoint = new Point3D(EndX, data.YLIM - EndY, 0);
-            temp.DimensionLineLocation = new Point3D(LineX, data.YLIM - LineY, 0);
-            temp.DimensionStyle = model.CurrentDimensionStyle;
-            temp.Layer = helper.getlayer(model, Layer);
-            model.Entities.Add(temp);
-            return temp;
+            dimension.ExtensionLine1StartPoint = new Point3D(StartX, data.YLIM - StartY, 0);
+            dimension.ExtensionLine2StartPoint = new Point3D(EndX, data.YLIM - EndY, 0);
+            dimension.DimensionLineLocation = new Point3D(LineX, data.YLIM - LineY, 0);
+            dimension.DimensionStyle = model.CurrentDimensionStyle;
+            dimension.Layer = helper.getlayer(model, Layer);
+            model.Entities.Add(dimension);
+            return dimension;
         }
     }
 }

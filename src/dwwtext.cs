@@ -81,24 +81,24 @@ namespace zalraria
 
             // The xdata order is MemoryType, Memno, Item, Dot, LineNo, Data1, Group, OFF. Anything
             // reading these values back depends on this order.
-            DxfExtendedData data1 = new DxfExtendedData(app);
+            DxfExtendedData ed = new DxfExtendedData(app);
             var appdata1 = new DxfExtendedData.BinaryData(new byte[] { MemoryType });
-            data1.Values.Add(appdata1);
+            ed.Values.Add(appdata1);
             var appdata2 = new DxfExtendedData.Int32(Memno);
-            data1.Values.Add(appdata2);
+            ed.Values.Add(appdata2);
             var appdata3 = new DxfExtendedData.Int32(Item);
-            data1.Values.Add(appdata3);
+            ed.Values.Add(appdata3);
             var appdata4 = new DxfExtendedData.BinaryData(new byte[] { Dot });
-            data1.Values.Add(appdata4);
+            ed.Values.Add(appdata4);
             var appdata5 = new DxfExtendedData.Int32(LineNo);
-            data1.Values.Add(appdata5);
+            ed.Values.Add(appdata5);
             var appdata6 = new DxfExtendedData.Int32(Data1);
-            data1.Values.Add(appdata6);
+            ed.Values.Add(appdata6);
             var appdata7 = new DxfExtendedData.Int16(Group);
-            data1.Values.Add(appdata7);
+            ed.Values.Add(appdata7);
             var appdata8 = new DxfExtendedData.Int16(OFF);
-            data1.Values.Add(appdata8);
-            text.ExtendedDataCollection.Add(data1);
+            ed.Values.Add(appdata8);
+            text.ExtendedDataCollection.Add(ed);
 
             model.Entities.Add(text);
 
