@@ -337,12 +337,12 @@ namespace zalraria
                 }
                 else
                 {
-                    binaryWriter.Write((float)0);
+                    binaryWriter.Write(0f);
                 }
-                binaryWriter.Write((int)0);
+                binaryWriter.Write(0);
                 binaryWriter.Write((int)model.Header.AcadVersion);                        
                 helper.WriteTypes<Line>(dwwlinesarray, binaryWriter);
-                helper.WriteTypes<dwwtext>(dwwtexts.ToArray(), binaryWriter);
+                helper.WriteTypes<dwwtext>(dwwtexts, binaryWriter);
                 helper.WriteTypes<daire>(dwwdairesarray, binaryWriter);
                 helper.WriteTypes<ArcRecord>(dwwarcsarray, binaryWriter);
                 helper.WriteTypes<Layer>(dwwlayers, binaryWriter);

@@ -90,16 +90,11 @@ namespace zalraria
                 circle.LineType = model.LineTypes["HIDDEN"];
             }
             DxfExtendedData dxfExtendedData = new DxfExtendedData(app);
-            DxfExtendedData.BinaryData op0 = new DxfExtendedData.BinaryData(new byte[] { MemoryType });
-            dxfExtendedData.Values.Add(op0);
-            DxfExtendedData.Int32 op1 = new DxfExtendedData.Int32(Memno);
-            dxfExtendedData.Values.Add(op1);
-            DxfExtendedData.Int16 op2 = new DxfExtendedData.Int16((short)KindCode);
-            dxfExtendedData.Values.Add(op2);
-            DxfExtendedData.Int16 op3 = new DxfExtendedData.Int16((short)Group);
-            dxfExtendedData.Values.Add(op3);
-            DxfExtendedData.Int16 op4 = new DxfExtendedData.Int16((short)OFF);
-            dxfExtendedData.Values.Add(op4);
+            dxfExtendedData.Values.Add(new DxfExtendedData.BinaryData(new byte[] { MemoryType }));
+            dxfExtendedData.Values.Add(new DxfExtendedData.Int32(Memno));
+            dxfExtendedData.Values.Add(new DxfExtendedData.Int16(KindCode));
+            dxfExtendedData.Values.Add(new DxfExtendedData.Int16(Group));
+            dxfExtendedData.Values.Add(new DxfExtendedData.Int16(OFF));
             circle.ExtendedDataCollection.Add(dxfExtendedData);
             model.Entities.Add(circle);
             // pattern must hold at least HatchTyp + 1 entries. The hatch is red, goes on the first

@@ -69,7 +69,7 @@ namespace zalraria
 
             // The y value is flipped against YLIM. Height is in thousandths, so 250 becomes 0.25.
             // Angle is converted from degrees to radians.
-            DxfText text = new DxfText(GetString(), new WW.Math.Point3D(PosX, data.YLIM - PosY, 0), Height / 1000d); ;
+            DxfText text = new DxfText(GetString(), new WW.Math.Point3D(PosX, data.YLIM - PosY, 0), Height / 1000d);
             text.VerticalAlignment = TextVerticalAlignment.Baseline;
             text.HorizontalAlignment = TextHorizontalAlignment.Left;
             text.Rotation = Angle * System.Math.PI / 180;
@@ -82,22 +82,14 @@ namespace zalraria
             // The xdata order is MemoryType, Memno, Item, Dot, LineNo, Data1, Group, OFF. Anything
             // reading these values back depends on this order.
             DxfExtendedData ed = new DxfExtendedData(app);
-            var appdata1 = new DxfExtendedData.BinaryData(new byte[] { MemoryType });
-            ed.Values.Add(appdata1);
-            var appdata2 = new DxfExtendedData.Int32(Memno);
-            ed.Values.Add(appdata2);
-            var appdata3 = new DxfExtendedData.Int32(Item);
-            ed.Values.Add(appdata3);
-            var appdata4 = new DxfExtendedData.BinaryData(new byte[] { Dot });
-            ed.Values.Add(appdata4);
-            var appdata5 = new DxfExtendedData.Int32(LineNo);
-            ed.Values.Add(appdata5);
-            var appdata6 = new DxfExtendedData.Int32(Data1);
-            ed.Values.Add(appdata6);
-            var appdata7 = new DxfExtendedData.Int16(Group);
-            ed.Values.Add(appdata7);
-            var appdata8 = new DxfExtendedData.Int16(OFF);
-            ed.Values.Add(appdata8);
+            ed.Values.Add(new DxfExtendedData.BinaryData(new byte[] { MemoryType }));
+            ed.Values.Add(new DxfExtendedData.Int32(Memno));
+            ed.Values.Add(new DxfExtendedData.Int32(Item));
+            ed.Values.Add(new DxfExtendedData.BinaryData(new byte[] { Dot }));
+            ed.Values.Add(new DxfExtendedData.Int32(LineNo));
+            ed.Values.Add(new DxfExtendedData.Int32(Data1));
+            ed.Values.Add(new DxfExtendedData.Int16(Group));
+            ed.Values.Add(new DxfExtendedData.Int16(OFF));
             text.ExtendedDataCollection.Add(ed);
 
             model.Entities.Add(text);

@@ -121,16 +121,11 @@ namespace zalraria
             // The value order here must match the reads in CreateLine and CreatePoly. VertexFlag
             // and HatchTyp are not written.
             ed = new DxfExtendedData(app);
-            DxfExtendedData.BinaryData bd = new DxfExtendedData.BinaryData(new byte[] { MemberType });
-            ed.Values.Add(bd);
-            DxfExtendedData.Int32 i32 = new DxfExtendedData.Int32(Memno);
-            ed.Values.Add(i32);
-            DxfExtendedData.Int16 i16 = new DxfExtendedData.Int16(Code);
-            ed.Values.Add(i16);
-            DxfExtendedData.Int16 i16g = new DxfExtendedData.Int16(Group);
-            ed.Values.Add(i16g);
-            DxfExtendedData.Int16 i16o = new DxfExtendedData.Int16(OFF);
-            ed.Values.Add(i16o);
+            ed.Values.Add(new DxfExtendedData.BinaryData(new byte[] { MemberType }));
+            ed.Values.Add(new DxfExtendedData.Int32(Memno));
+            ed.Values.Add(new DxfExtendedData.Int16(Code));
+            ed.Values.Add(new DxfExtendedData.Int16(Group));
+            ed.Values.Add(new DxfExtendedData.Int16(OFF));
             line.ExtendedDataCollection.Add(ed);
 
             model.Entities.Add(line);
@@ -346,16 +341,11 @@ namespace zalraria
             else if (PenStyle == 2) polyline.LineType = model.LineTypes["HIDDEN"];
             DxfExtendedData ed;
             ed = new DxfExtendedData(app);
-            DxfExtendedData.BinaryData bd = new DxfExtendedData.BinaryData(new byte[] { MemberType });
-            ed.Values.Add(bd);
-            DxfExtendedData.Int32 i32 = new DxfExtendedData.Int32(Memno);
-            ed.Values.Add(i32);
-            DxfExtendedData.Int16 i16 = new DxfExtendedData.Int16(Code);
-            ed.Values.Add(i16);
-            DxfExtendedData.Int16 i16g = new DxfExtendedData.Int16(Group);
-            ed.Values.Add(i16g);
-            DxfExtendedData.Int16 i16o = new DxfExtendedData.Int16(OFF);
-            ed.Values.Add(i16o);
+            ed.Values.Add(new DxfExtendedData.BinaryData(new byte[] { MemberType }));
+            ed.Values.Add(new DxfExtendedData.Int32(Memno));
+            ed.Values.Add(new DxfExtendedData.Int16(Code));
+            ed.Values.Add(new DxfExtendedData.Int16(Group));
+            ed.Values.Add(new DxfExtendedData.Int16(OFF));
             polyline.ExtendedDataCollection.Add(ed);
             // The polyline is added to the model before the hatch that names it as its boundary
             // object.
